@@ -35,8 +35,8 @@ public static class Program
             Obstacle("BottomlessPitParent", "BottomlessPit", "BottomlessPit", 0.75f, true),
         };
         cornerGroups = new[] { CornerGroup("CornerGroupA", 1), CornerGroup("CornerGroupB", 1.5f) };
-        ballPrefab = Engine.Prefab(BallPrefab());
-        holePrefab = Engine.Prefab(HolePrefab());
+        ballPrefab = BallPrefab();
+        holePrefab = HolePrefab();
         Engine.builders["Menu"] = () => { MusicPlayer(); Buttons("Restart"); };
         Engine.builders["Level"] = Level;
         Engine.builders["LoseByShot"] = () => Buttons("Restart", "Menu");
@@ -96,7 +96,7 @@ public static class Program
         controller.fail = Clip("Fail");
         controller.fullHeart = new Sprite { name = "fullHeart" };
         controller.lostHeart = new Sprite { name = "lostHeart" };
-        return root;
+        return Engine.Prefab(root);
     }
 
     static GameObject HolePrefab()
@@ -108,7 +108,7 @@ public static class Program
         hole.ballInHole = Clip("BallInHole");
         hole.holeHelper = Make("HoleHelper", root, 0, -1, active: false);
         hole.holeHelper.AddComponent<SpriteRenderer>();
-        return root;
+        return Engine.Prefab(root);
     }
 
     static void MusicPlayer()
