@@ -69,6 +69,7 @@ public class UI : MonoBehaviour
     {
         Destroy(musicPlayer); //destroy music player otherwise theres two of them
         SceneManager.LoadScene("Menu"); //load the menu scene
+        Time.timeScale = 1;
     }
 
     //To restart the level

@@ -234,6 +234,7 @@ public class JobTests
         Assert.NotSame(player, GameObject.FindGameObjectsWithTag("Music").Single());
         Play("click Restart", "wait 0.04", "click Pause", "click Quit");
         Assert.Equal("Menu", Engine.sceneName);
+        Assert.Equal(1, Time.timeScale);
         Assert.Single(GameObject.FindGameObjectsWithTag("Music"));
     }
 }
