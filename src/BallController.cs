@@ -124,8 +124,14 @@ public class BallController : MonoBehaviour
             arrow.SetActive(false);
         }
 
-        //If ball is moving very slowly
-        if (shot && Mathf.Abs(rb.velocity.x) < .01 && Mathf.Abs(rb.velocity.z) < .01)
+        //The shot's impulse shows in the velocity only after a physics step, so the ball counts as moving from then on
+        if (shot && (Mathf.Abs(rb.velocity.x) >= .01 || Mathf.Abs(rb.velocity.z) >= .01))
+        {
+            moving = true;
+        }
+
+        //If ball has moved and is now moving very slowly
+        if (shot && moving && Mathf.Abs(rb.velocity.x) < .01 && Mathf.Abs(rb.velocity.z) < .01)
         {
             //display lose by shot text
             FFButton.SetActive(false);
@@ -169,6 +175,7 @@ public class BallController : MonoBehaviour
 
             // Re-arms the pit trigger so each shot can lose at most one life by falling.
             activated = false;
+            moving = false;
             //Add a force to the ball in the direction it is facing, with a strength being calculated by the distance between the ball and the cursor
             rb.AddForce(transform.forward * shotPower / 3, ForceMode.Impulse);
             shot = true;
