@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Keeps this object at the pointer's world X and Z with Y fixed at 0. Touch mode reads touch 0 and
-/// needs at least one touch present each frame.
+/// keeps the last position in frames without a touch.
 /// </summary>
 public class GetMousePosition : MonoBehaviour
 {
@@ -17,7 +17,7 @@ public class GetMousePosition : MonoBehaviour
         {
             mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
         }
-        else
+        else if (Input.touchCount > 0)
         {
             mousePos = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
         }

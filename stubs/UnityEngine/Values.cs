@@ -67,6 +67,7 @@ namespace UnityEngine
         public static bool[] mouseButtons = new bool[3];
         public static Touch[] touches = new Touch[1];
         public static bool GetMouseButton(int button) => mouseButtons[button];
+        public static int touchCount => touches.Length;
         public static Touch GetTouch(int index) => touches[index];
     }
 
