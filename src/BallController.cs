@@ -124,14 +124,16 @@ public class BallController : MonoBehaviour
             arrow.SetActive(false);
         }
 
+        bool slow = Mathf.Abs(rb.velocity.x) < .01 && Mathf.Abs(rb.velocity.z) < .01;
+
         //The shot's impulse shows in the velocity only after a physics step, so the ball counts as moving from then on
-        if (shot && (Mathf.Abs(rb.velocity.x) >= .01 || Mathf.Abs(rb.velocity.z) >= .01))
+        if (shot && !slow)
         {
             moving = true;
         }
 
         //If ball has moved and is now moving very slowly
-        if (shot && moving && Mathf.Abs(rb.velocity.x) < .01 && Mathf.Abs(rb.velocity.z) < .01)
+        if (shot && moving && slow)
         {
             //display lose by shot text
             FFButton.SetActive(false);
