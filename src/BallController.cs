@@ -163,7 +163,7 @@ public class BallController : MonoBehaviour
                 distance = 2;
             }
 
-            shotPower = Mathf.FloorToInt(distance * 100 / (2)); //shotPower is % of total shot strength
+            shotPower = Mathf.FloorToInt(distance * 100 / 2); //shotPower is % of total shot strength
 
         }
 
